@@ -118,8 +118,9 @@ namespace EraserService
                         path = (path ?? "").Replace("\"", "");
                         keyt = (keyt ?? "").Replace("\"", "").Replace(" ", "");
                         moret = (moret ?? "").Replace("\"", "").Replace(" ", "");
+                        overt = (overt ?? "").Replace("\"", "").Replace(" ", "");
                         p1.StartInfo.FileName = "Eraser.exe";
-                        p1.StartInfo.Arguments = "/P:\"" + path + "\" /D:" + keyt + " /F:" + moret + " /R:" + clust + " /E:" + queryt;
+                        p1.StartInfo.Arguments = "/P:\"" + path + "\" /D:" + keyt + " /F:" + moret + " /R:" + clust + " /S:" + overt + " /E:" + queryt;
                         p1.StartInfo.UseShellExecute = false;
                         p1.StartInfo.RedirectStandardOutput = true;
                         p1.OutputDataReceived += new DataReceivedEventHandler(EraserOutputHandler);
