@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Threading;
 using Xunit;
 
 namespace Eraser.Tests
@@ -29,6 +30,28 @@ namespace Eraser.Tests
             service.timer_Tick(null, null);
 
             Assert.Contains("valid Boolean", File.ReadAllText("EraseService.log"));
+            File.Delete(conf);
+            Directory.Delete(dir, true);
+        }
+
+        [Fact]
+        public void ATickThatFiresDuringARunIsSkipped()
+        {
+            string dir = EraserTests.NewFolder();
+            string old = EraserTests.MakeFile(Path.Combine(dir, "old.log"), 10, 100);
+            global::EraserService.EraserService service = new global::EraserService.EraserService();
+            string conf = Path.Combine(Environment.CurrentDirectory, "FolderList.conf");
+            File.WriteAllText(conf, dir + "|60|*.log|False|0|False\r\n");
+
+            Thread first = new Thread(() => service.timer_Tick(null, null));
+            first.Start();
+            // Eraser.exe waits a second after its last line, so the first run is still going.
+            for (int i = 0; i < 3000 && File.Exists(old); i++) Thread.Sleep(10);
+            service.timer_Tick(null, null);
+            first.Join();
+
+            Assert.Contains("file deleted 1", File.ReadAllText("LastRun.log"));
+            Assert.DoesNotContain("file deleted 0", File.ReadAllText("LastRun.log"));
             File.Delete(conf);
             Directory.Delete(dir, true);
         }

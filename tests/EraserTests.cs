@@ -60,6 +60,23 @@ namespace Eraser.Tests
         }
 
         [Fact]
+        public void AFileThatCannotBeDeletedIsSkippedAndNotCounted()
+        {
+            string dir = NewFolder();
+            MakeFile(Path.Combine(dir, "a.log"), 10, 100);
+            string locked = MakeFile(Path.Combine(dir, "b.log"), 10, 100);
+            MakeFile(Path.Combine(dir, "c.log"), 10, 100);
+            Process.Start("chattr", "+i \"" + locked + "\"").WaitForExit();
+
+            string output = Run("/P:\"" + dir + "\"", "/D:60");
+
+            Process.Start("chattr", "-i \"" + locked + "\"").WaitForExit();
+            Assert.Contains("file deleted 2", output);
+            Assert.Equal(new[] { locked }, Directory.GetFiles(dir));
+            Directory.Delete(dir, true);
+        }
+
+        [Fact]
         public void BadArgumentsPrintTheirMessageAndDeleteNothing()
         {
             string dir = NewFolder();

@@ -140,8 +140,6 @@ namespace eraser
 				    Console.WriteLine(" file size:" + intmylogsize.ToString());
 				    Console.WriteLine("----------------------------------------------");
 				    
-				    // The count may be off, because eraseRunner returns -1 for a folder that
-				    // fails.
 				    int myrecord = Runner(recursive, mypath, myintday, myfilter, intmylogsize, boolemptydirsremove);
 				    
 				    Console.WriteLine("file deleted " + myrecord.ToString());
@@ -242,9 +240,17 @@ namespace eraser
     			
     			if (selected) 
     			{
-    				File.Delete(s);
-    				Console.WriteLine(s);
-    				recordErased++;
+    				// A file that cannot be deleted is reported and the rest are still tried.
+    				try
+    				{
+    					File.Delete(s);
+    					Console.WriteLine(s);
+    					recordErased++;
+    				}
+    				catch (Exception e)
+    				{
+    					Console.WriteLine(e.Message);
+    				}
     			}
     		}
     		
@@ -255,9 +261,8 @@ namespace eraser
     	catch (Exception e)
     	{
     		Console.WriteLine(e.Message);
-			// Any error, including one part way through, returns -1 and drops the count of files
-			// already deleted in this folder.
-			return -1;
+			// Any other error returns the files already deleted in this folder.
+			return recordErased;
     	} 
     	
     }

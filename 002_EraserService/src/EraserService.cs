@@ -15,6 +15,7 @@ namespace EraserService
         
 
         private System.Timers.Timer t1;
+        private object tickLock = new object();
         public EraserService()
         {
             InitializeComponent();
@@ -68,6 +69,8 @@ namespace EraserService
 
         public void timer_Tick(Object o, ElapsedEventArgs sender)
         {
+            // A tick that fires while the previous run is still going is skipped.
+            if (!Monitor.TryEnter(tickLock)) return;
             try
             {
                 string path = ""; ;
@@ -135,6 +138,7 @@ namespace EraserService
 
 
                     }
+                    p1.Dispose();
 
 
                 }
@@ -145,6 +149,10 @@ namespace EraserService
                 File.WriteAllText(Environment.CurrentDirectory + "\\EraseService.log",DateTime.Now.ToString());
                 File.AppendAllText(Environment.CurrentDirectory + "\\EraseService.log", e.Message);
                 File.AppendAllText(Environment.CurrentDirectory + "\\EraseService.log", e.StackTrace);
+            }
+            finally
+            {
+                Monitor.Exit(tickLock);
             }
         }
 
