@@ -67,24 +67,23 @@ namespace EraserService
             t1.Stop();
         }
 
-        public void timer_Tick(Object o, ElapsedEventArgs sender)
+        public void timer_Tick(Object sender, ElapsedEventArgs args)
         {
             // A tick that fires while the previous run is still going is skipped.
             if (!Monitor.TryEnter(tickLock)) return;
             try
             {
-                string path = ""; ;
-                string keyt = "0";
-                string moret = "";
-                string clust = "no";
-                string overt = "0";
-                string queryt = "no";
+                string path = "";
+                string day = "0";
+                string filter = "";
+                string recursive = "no";
+                string sizeKB = "0";
+                string removedir = "no";
 
                 // Truncated each tick so the file holds only the latest run's output.
                 File.WriteAllText(Environment.CurrentDirectory+"\\LastRun.log", "");
                 Process p1;
                 eraser.EraseConf ec = new eraser.EraseConf();
-                MyConf = new List<string[]>();
                 MyConf = ec.loadSettings();
 
 
@@ -96,34 +95,34 @@ namespace EraserService
                     if (s.Length >= 6)
                     {
                         path = s[0];
-                        keyt = s[1];
-                        moret = s[2];
+                        day = s[1];
+                        filter = s[2];
                         if (Convert.ToBoolean(s[3]))
                         {
-                            clust = "yes";
+                            recursive = "yes";
                         }
                         else
                         {
-                            clust = "no";
+                            recursive = "no";
                         }
 
-                        overt = s[4];
+                        sizeKB = s[4];
                         if (Convert.ToBoolean(s[5]))
                         {
-                            queryt = "yes";
+                            removedir = "yes";
                         }
                         else
                         {
-                            queryt = "no";
+                            removedir = "no";
                         }
                         // Quotes are stripped because the path is wrapped in quotes below, and
                         // spaces are removed so each option stays one argument.
                         path = (path ?? "").Replace("\"", "");
-                        keyt = (keyt ?? "").Replace("\"", "").Replace(" ", "");
-                        moret = (moret ?? "").Replace("\"", "").Replace(" ", "");
-                        overt = (overt ?? "").Replace("\"", "").Replace(" ", "");
+                        day = (day ?? "").Replace("\"", "").Replace(" ", "");
+                        filter = (filter ?? "").Replace("\"", "").Replace(" ", "");
+                        sizeKB = (sizeKB ?? "").Replace("\"", "").Replace(" ", "");
                         p1.StartInfo.FileName = "Eraser.exe";
-                        p1.StartInfo.Arguments = "/P:\"" + path + "\" /D:" + keyt + " /F:" + moret + " /R:" + clust + " /S:" + overt + " /E:" + queryt;
+                        p1.StartInfo.Arguments = "/P:\"" + path + "\" /D:" + day + " /F:" + filter + " /R:" + recursive + " /S:" + sizeKB + " /E:" + removedir;
                         p1.StartInfo.UseShellExecute = false;
                         p1.StartInfo.RedirectStandardOutput = true;
                         p1.OutputDataReceived += new DataReceivedEventHandler(EraserOutputHandler);
