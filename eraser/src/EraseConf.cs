@@ -28,7 +28,7 @@ namespace eraser
 		public List<string[]> loadSettings()
 		{
 
-			string s;string[] a,bb;
+			string[] fields,lines;
 			
 			try
 			{
@@ -44,19 +44,17 @@ namespace eraser
 				{
 					MyListConf.Clear();
 					
-					bb = System.IO.File.ReadAllLines(path);
+					lines = System.IO.File.ReadAllLines(path);
 					
-					for( int i = 0; i < bb.Length; i++)
+					for( int i = 0; i < lines.Length; i++)
 					{
-						s = bb[i];
-						
-						a = s.Split('|');
+						fields = lines[i].Split('|');
 						
 						// Lines with fewer than six fields, such as the header comment, are
 						// skipped; fields after the sixth are dropped.
-						if(a.Length >= 6)
+						if(fields.Length >= 6)
 						{
-							MyListConf.Add(new string[6] {a[0],a[1],a[2],a[3],a[4],a[5]});
+							MyListConf.Add(new string[6] {fields[0],fields[1],fields[2],fields[3],fields[4],fields[5]});
 							
 						}
 					}
