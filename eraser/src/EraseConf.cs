@@ -65,10 +65,10 @@ namespace eraser
 			}
 			catch (Exception e)
 			{
-				MessageError = e.Message.ToString();
+				MessageError = e.Message;
 				// On failure the caller still gets a list, with a record whose first field is
 				// "error" and whose second is the message.
-				MyListConf.Add(new string[6] {"error",e.Message.ToString(),"","","",""});
+				MyListConf.Add(new string[6] {"error",e.Message,"","","",""});
 				return MyListConf;
 			}
 		}
@@ -93,7 +93,7 @@ namespace eraser
 			}
 			catch (Exception e) 
 			{
-				MessageError = e.Message.ToString();
+				MessageError = e.Message;
 				return false;
 			}
 		}

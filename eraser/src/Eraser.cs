@@ -108,7 +108,7 @@ namespace eraser
 				    catch (Exception e)
 				    {
 				    	Console.WriteLine("error converting "+ myday+ " to number");
-				    	Console.WriteLine(e.Message.ToString());
+				    	Console.WriteLine(e.Message);
 				    	return ;
 				    }
 				    
@@ -126,7 +126,7 @@ namespace eraser
 			        catch (Exception e)
 				    {
 				    	Console.WriteLine("error converting "+ mylogsize+ " to number");
-				    	Console.WriteLine(e.Message.ToString());
+				    	Console.WriteLine(e.Message);
 				    	return ;
 				    }
 			        
