@@ -42,8 +42,7 @@ namespace eraser
 				    	if (s.Length > 2)
 					    {	
 				    		// evaluate parameter opt
-				    		string a = s.ToUpper().Substring(0,2);
-				    		switch (a)
+				    		switch (s.ToUpper().Substring(0,2))
 				    		{
 				    			    case "/P":
 				    			    case "-P":
